@@ -7,17 +7,17 @@ namespace LinqToSqlite
 {
     internal partial class BazaDanychOsób
     {
-        private readonly BazaDanychOsóbDbContext strumienPlikuBazaDanych = new BazaDanychOsóbDbContext();
+        private readonly BazaDanychOsóbDbContext kontekstBazyDanych = new BazaDanychOsóbDbContext();
 
-        public BazaDanychOsób() => strumienPlikuBazaDanych.Database.EnsureCreated();
+        public BazaDanychOsób() => kontekstBazyDanych.Database.EnsureCreated();
 
         /// <summary>
         /// Reads without tracking, so the returned objects are copies that the database does not follow.
         /// </summary>
         private Osoba[] PobierzDaneOsoby(out Adres[] adresy)
         {
-            adresy = strumienPlikuBazaDanych.Adresy.AsNoTracking().ToArray();
-            return strumienPlikuBazaDanych.Osoby.AsNoTracking().Include(osoba => osoba.Adres).ToArray();
+            adresy = kontekstBazyDanych.Adresy.AsNoTracking().ToArray();
+            return kontekstBazyDanych.Osoby.AsNoTracking().Include(osoba => osoba.Adres).ToArray();
         }
 
         /// <summary>
@@ -40,13 +40,13 @@ namespace LinqToSqlite
                 adresyWedługId[osoba.Id] = osoba.Adres;
             }
 
-            strumienPlikuBazaDanych.ChangeTracker.Clear();
-            using IDbContextTransaction transakcja = strumienPlikuBazaDanych.Database.BeginTransaction();
-            strumienPlikuBazaDanych.Osoby.ExecuteDelete();
-            strumienPlikuBazaDanych.Adresy.ExecuteDelete();
-            strumienPlikuBazaDanych.Adresy.AddRange(adresyWedługId.Values);
-            strumienPlikuBazaDanych.Osoby.AddRange(osoby);
-            strumienPlikuBazaDanych.SaveChanges();
+            kontekstBazyDanych.ChangeTracker.Clear();
+            using IDbContextTransaction transakcja = kontekstBazyDanych.Database.BeginTransaction();
+            kontekstBazyDanych.Osoby.ExecuteDelete();
+            kontekstBazyDanych.Adresy.ExecuteDelete();
+            kontekstBazyDanych.Adresy.AddRange(adresyWedługId.Values);
+            kontekstBazyDanych.Osoby.AddRange(osoby);
+            kontekstBazyDanych.SaveChanges();
             transakcja.Commit();
         }
     }

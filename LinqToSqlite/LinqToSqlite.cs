@@ -82,9 +82,9 @@ namespace LinqToSqlite
     internal partial class BazaDanychOsób : IDisposable
     {
         /// <summary>
-        /// Disposing closes the underlying file stream; the object is unusable afterwards.
+        /// Disposing closes the database context; the object is unusable afterwards.
         /// </summary>
-        public void Dispose() => strumienPlikuBazaDanych.Dispose();
+        public void Dispose() => kontekstBazyDanych.Dispose();
 
         /// <summary>
         /// Every read of this property reloads all records, so two reads give separate arrays.
