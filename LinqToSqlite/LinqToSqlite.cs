@@ -89,7 +89,7 @@ namespace LinqToSqlite
         /// <summary>
         /// Every read of this property reloads all records, so two reads give separate arrays.
         /// </summary>
-        public Osoba[] Osoby { get => PobierzDaneOsoby(out Adres[]? _); }
+        public Osoba[] Osoby { get => PobierzDaneOsoby(out Adres[] _); }
         public Adres[] Adresy { get { PobierzDaneOsoby(out Adres[] adresy); return adresy; } }
 
         public Osoba PobierzOsobę(int idOsoby) => this[idOsoby];
@@ -116,7 +116,7 @@ namespace LinqToSqlite
             set => ZmieńDaneOsoby(idOsoby, value);
         }
 
-        public int[] IdentyfikatoryOsób => PobierzDaneOsoby(out Adres[]? _).Select(osoba => osoba.Id).ToArray();
+        public int[] IdentyfikatoryOsób => PobierzDaneOsoby(out Adres[] _).Select(osoba => osoba.Id).ToArray();
         public int DodajOsobę(Osoba osoba)
         {
             Osoba[] osoby = PobierzDaneOsoby(out Adres[] adresy);
